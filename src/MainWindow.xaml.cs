@@ -174,9 +174,9 @@ namespace Installer.NET
         {
             string installPath = txtInstallPath.Text; //let user change the path
 
-            // Only invalid path characters are checked here. An empty path still reaches
+            // An empty or blank path, or one with invalid path characters, never reaches
             // CreateDirectory.
-            if (installPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
+            if (string.IsNullOrWhiteSpace(installPath) || installPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
             {
                 System.Windows.MessageBox.Show($"路径包含非法字符，请重新选择！");
                 return;
