@@ -10,7 +10,8 @@ namespace Installer.NET
 
         /// <summary>
         /// Tries the GET up to retryCount times and then calls back once: with the body, or with
-        /// "" when every try failed. Nothing is thrown to the caller.
+        /// "" when every try failed. Nothing is thrown to the caller. The callback may run on a
+        /// thread-pool thread, so a caller that touches the window goes through its Dispatcher.
         /// </summary>
         public static async Task Get(string url, Action<string> callback, int retryCount)
         {
@@ -19,7 +20,7 @@ namespace Installer.NET
             {
                 try
                 {
-                    result = await client.GetStringAsync(url);
+                    result = await client.GetStringAsync(url).ConfigureAwait(false);
                     break;
                 }
                 catch (Exception)

@@ -22,6 +22,7 @@ namespace Installer.NET.Tests
             InitConfig.Init(param);
             param[CommonKey.KEY_getAdsUrl] = "http://127.0.0.1:" + port + "/ads";
             GlobalData.InitGlobalParam(param);
+            Singleton<AppConfigManager>.Instance.SetConfig(CommonKey.KEY_Ads, "");
             int calls = 0;
             var called = new ManualResetEventSlim();
             Singleton<AdsHelper>.Instance.GetAdsParam(() =>
@@ -59,8 +60,6 @@ namespace Installer.NET.Tests
         [Fact]
         public void CallsBackOnceWhenNoServerAnswers()
         {
-            Singleton<AppConfigManager>.Instance.SetConfig(CommonKey.KEY_Ads, "");
-
             Assert.Equal(1, GetAdsParamCallbackCount(FreeLoopbackPort()));
 
             Assert.Null(GlobalData.Get(CommonKey.KEY_utm_source));
