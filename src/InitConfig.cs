@@ -10,7 +10,7 @@ namespace Installer.NET
     /// </summary>
     static class InitConfig
     {
-        public static readonly string CONFIG_FILE_NAME = "config.json";
+        private static readonly string CONFIG_FILE_NAME = "config.json";
 
         public static void Init(Param param)
         {

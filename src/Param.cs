@@ -41,7 +41,7 @@ namespace Installer.NET
         /// </summary>
         public string Get(string key)
         {
-            object value = values.Contains(key) ? values[key] : null;
+            object value = values[key];
             if (value == null || value is string)
             {
                 return (string)value;
@@ -55,12 +55,12 @@ namespace Installer.NET
         }
 
         /// <summary>
-        /// Appends the entries as k=v pairs joined by '&amp;'. Values are not encoded.
+        /// Gives url?k=v&amp;... in put order. Values are not encoded.
         /// </summary>
         public string FillUrlWithParams(string url)
         {
             string query = string.Join("&", values.Keys.Cast<string>().Select(key => key + "=" + Get(key)));
-            return url + (url.Contains("?") ? "&" : "?") + query;
+            return url + "?" + query;
         }
     }
 }
