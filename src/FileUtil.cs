@@ -134,7 +134,7 @@ namespace Installer.NET
         {
             try
             {
-                if ((text != null || filePath != null) && !filePath.Equals(""))
+                if (text != null && filePath != null && !filePath.Equals(""))
                 {
                     if (!File.Exists(filePath))
                     {
@@ -279,10 +279,12 @@ namespace Installer.NET
             string hashString = "";
             try
             {
-                FileStream file = new FileStream(fileName, System.IO.FileMode.Open);
-                MD5 md5 = new MD5CryptoServiceProvider();
-                byte[] retVal = md5.ComputeHash(file);
-                file.Close();
+                byte[] retVal;
+                using (FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read))
+                {
+                    MD5 md5 = new MD5CryptoServiceProvider();
+                    retVal = md5.ComputeHash(file);
+                }
 
                 StringBuilder sb = new StringBuilder();
                 for (int i = 0; i < retVal.Length; i++)

@@ -36,8 +36,8 @@ namespace Installer.NET
 
             try
             {
-                // The 64-bit view is tried first. The 32-bit view is tried only if opening or
-                // reading throws, not when the key is merely absent.
+                // The 64-bit view is tried first. The 32-bit view is tried if opening or reading
+                // throws, or when the key or value is absent there.
                 using (var hkml = RegistryKey.OpenBaseKey(GetRegistryHive(registryKey), RegistryView.Registry64))
                 {
                     using (var rk = hkml.OpenSubKey(key))
@@ -47,6 +47,11 @@ namespace Installer.NET
                 }
             }
             catch
+            {
+                result = null;
+            }
+
+            if (result == null)
             {
                 try
                 {

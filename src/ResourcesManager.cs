@@ -73,7 +73,10 @@ namespace Installer.NET
             {
                 using (FileStream target = new FileStream(tagetPath, FileMode.Create))
                 {
-                    Application.GetResourceStream(new Uri(sourcePath, UriKind.Relative)).Stream.CopyTo(target);
+                    using (Stream source = Application.GetResourceStream(new Uri(sourcePath, UriKind.Relative)).Stream)
+                    {
+                        source.CopyTo(target);
+                    }
                 }
                 result = true;
             }

@@ -44,5 +44,16 @@ namespace Installer.NET.Tests
             Assert.Equal(new[] { "1/2", "2/2" }, progress);
             Assert.False(await FileUtil.UnZipFile(Path.Combine(workDir, "missing.zip"), workDir, (current, total) => { }));
         }
+
+        [Fact]
+        public void HashesAFileThatIsOpenElsewhereForReading()
+        {
+            string filePath = Path.GetTempFileName();
+            File.WriteAllText(filePath, "abc");
+            using (new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                Assert.Equal("900150983cd24fb0d6963f7d28e17f72", FileUtil.GetMD5HashFromFile(filePath));
+            }
+        }
     }
 }
