@@ -73,10 +73,10 @@ namespace Installer.NET
 
 
             var info = new FileInfo(filePath);
-            FileAttributes temAtt = info.Attributes;
+            FileAttributes originalAttributes = info.Attributes;
             // Only an attribute set of exactly Hidden is cleared for reading, then restored.
             // Hidden combined with other flags is left as is.
-            if (temAtt == FileAttributes.Hidden)
+            if (originalAttributes == FileAttributes.Hidden)
             {
                 info.Attributes = FileAttributes.Normal;//因为是隐藏文件所以要将其设为正常
             }
@@ -93,7 +93,7 @@ namespace Installer.NET
             {
             }
 
-            info.Attributes = temAtt;//将文件的属性还原
+            info.Attributes = originalAttributes;//将文件的属性还原
 
 
             return lastContent;

@@ -132,11 +132,11 @@ namespace Installer.NET
         {
             // Always looks in the "launcher" subfolder of _workDir. In interactive mode the
             // launcher itself sits directly in _workDir.
-            var oldJositFilePath = $@"{this._workDir}\{"launcher"}\{"Newtonsoft.Json.dll"}";
+            var oldJsonFilePath = $@"{this._workDir}\{"launcher"}\{"Newtonsoft.Json.dll"}";
 
-            if (File.Exists(oldJositFilePath))
+            if (File.Exists(oldJsonFilePath))
             {
-                File.Delete(oldJositFilePath);
+                File.Delete(oldJsonFilePath);
             }
         }
 

@@ -15,10 +15,10 @@ namespace Installer.NET
         {
             // Registry.SetValue needs a full path that starts with the hive name, for example
             // "HKEY_CURRENT_USER\Software\X". Any failure is swallowed and nothing is reported.
-            var _key = $"{registryKey.ToString()}\\{key}";
+            var keyName = $"{registryKey.ToString()}\\{key}";
             try
             {
-                Registry.SetValue(_key, name, value);
+                Registry.SetValue(keyName, name, value);
             }
             catch (Exception)
             {
@@ -38,9 +38,9 @@ namespace Installer.NET
             {
                 // The 64-bit view is tried first. The 32-bit view is tried if opening or reading
                 // throws, or when the key or value is absent there.
-                using (var hkml = RegistryKey.OpenBaseKey(GetRegistryHive(registryKey), RegistryView.Registry64))
+                using (var baseKey = RegistryKey.OpenBaseKey(GetRegistryHive(registryKey), RegistryView.Registry64))
                 {
-                    using (var rk = hkml.OpenSubKey(key))
+                    using (var rk = baseKey.OpenSubKey(key))
                     {
                         result = rk?.GetValue(name)?.ToString();
                     }
@@ -55,9 +55,9 @@ namespace Installer.NET
             {
                 try
                 {
-                    using (var hkml = RegistryKey.OpenBaseKey(GetRegistryHive(registryKey), RegistryView.Registry32))
+                    using (var baseKey = RegistryKey.OpenBaseKey(GetRegistryHive(registryKey), RegistryView.Registry32))
                     {
-                        using (var rk = hkml.OpenSubKey(key))
+                        using (var rk = baseKey.OpenSubKey(key))
                         {
                             result = rk?.GetValue(name)?.ToString();
                         }

@@ -11,7 +11,7 @@ namespace Installer.NET
     class ResourcesManager : Singleton<ResourcesManager>
     {
         public readonly string RESOURCES_TAG = "Resources";
-        public readonly string LOADING_PAGE_DICRECTORY = "LoadingPage";
+        public readonly string LOADING_PAGE_DIRECTORY = "LoadingPage";
         public readonly string LAUNCHER_TAG = "launcher";
         /// <summary>
         /// For the target file, closes any running process with the same name, deletes the file,
@@ -28,10 +28,10 @@ namespace Installer.NET
                 {
                     // Matches by file name without extension: C:\x\launcher.exe matches processes
                     // named "launcher".
-                    Process[] processess = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(item));
-                    if (processess.Length > 0)
+                    Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(item));
+                    if (processes.Length > 0)
                     {
-                        foreach (Process p in processess)
+                        foreach (Process p in processes)
                         {
                             // Kill or delete errors are ignored, and the copy is still attempted.
                             // FileMode.Create overwrites an existing file.
@@ -66,12 +66,12 @@ namespace Installer.NET
         /// Returns false on any exception, including a missing resource. The target is created or
         /// truncated before the resource is read, so a failure can leave an empty file.
         /// </summary>
-        private bool ReleaseResource(string sourcePath, string tagetPath)
+        private bool ReleaseResource(string sourcePath, string targetPath)
         {
             bool result = false;
             try
             {
-                using (FileStream target = new FileStream(tagetPath, FileMode.Create))
+                using (FileStream target = new FileStream(targetPath, FileMode.Create))
                 {
                     using (Stream source = Application.GetResourceStream(new Uri(sourcePath, UriKind.Relative)).Stream)
                     {
