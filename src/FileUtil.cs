@@ -119,11 +119,8 @@ namespace Installer.NET
                 await file.WriteLineAsync(text);
                 file.Close();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                var ss = e.StackTrace;
-                return;
-
             }
 
 
@@ -250,9 +247,9 @@ namespace Installer.NET
 
         public static void CreateDirectory(string directoryPath)
         {
-            if (!System.IO.Directory.Exists(directoryPath))
+            if (!Directory.Exists(directoryPath))
             {
-                System.IO.Directory.CreateDirectory(directoryPath);
+                Directory.CreateDirectory(directoryPath);
             }
         }
 
@@ -280,7 +277,7 @@ namespace Installer.NET
             try
             {
                 byte[] retVal;
-                using (FileStream file = new FileStream(fileName, System.IO.FileMode.Open, FileAccess.Read))
+                using (FileStream file = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
                     MD5 md5 = new MD5CryptoServiceProvider();
                     retVal = md5.ComputeHash(file);
@@ -316,7 +313,7 @@ namespace Installer.NET
                  using (ZipFile zip = ZipFile.Read(zipName))
                  {
                      int totalCount = zip.Count;
-                     Int32 currentCount = 0;
+                     int currentCount = 0;
                      foreach (ZipEntry e in zip)
                      {
                          try

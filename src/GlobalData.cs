@@ -33,10 +33,9 @@ namespace Installer.NET
              */
             string launcherPath = Get(CommonKey.KEY_launcherPath);
             // Replace swaps every "D:\" in the path and is case-sensitive, so "d:\" stays.
-            string dDriver = "D:\\";
             if (DeviceUtil.IsNeedUseCDriver(launcherPath))
             {
-                Put(CommonKey.KEY_launcherPath, launcherPath.Replace(dDriver, "C:\\"));
+                Put(CommonKey.KEY_launcherPath, launcherPath.Replace("D:\\", "C:\\"));
             }
 
 

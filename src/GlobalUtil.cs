@@ -1,4 +1,3 @@
-using Installer.NET;
 using System.Collections.Generic;
 
 namespace Installer.NET

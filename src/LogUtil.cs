@@ -101,7 +101,7 @@ namespace Installer.NET
                 StackTrace stackTrace = new StackTrace(1, true);
                 string methodName = stackTrace.GetFrame(1).GetMethod().ToString();
                 string lineNumber = string.Format("[{0}]", stackTrace.GetFrame(1).GetFileLineNumber().ToString());
-                string threadId = Thread.CurrentThread.ManagedThreadId.ToString().Replace("[", "").Replace("]", "");
+                string threadId = Thread.CurrentThread.ManagedThreadId.ToString();
                 string fileName = stackTrace.GetFrame(1).GetFileName();
                 fileName = fileName == null ? "" : fileName;
                 fileName = fileName.Contains("\\") ? fileName.Substring(fileName.LastIndexOf("\\") + 1) : fileName;

@@ -82,8 +82,8 @@ namespace Installer.NET
             {
                 this._workDir = GlobalData.Get(CommonKey.KEY_launcherPath);
                 targetLauncherPath = Path.Combine(GlobalData.Get(CommonKey.KEY_launcherPath), "launcher", GlobalData.Get(CommonKey.KEY_targetLauncherName));
-                cefLibZipPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\{"launcher"}\{GlobalData.Get(CommonKey.KEY_runtimeName)}";
-                platformInstallPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\{"launcher"}";
+                cefLibZipPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\launcher\{GlobalData.Get(CommonKey.KEY_runtimeName)}";
+                platformInstallPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\launcher";
             }
 
             // The launcher executable and the runtime archive are both released before extraction,
@@ -132,7 +132,7 @@ namespace Installer.NET
         {
             // Always looks in the "launcher" subfolder of _workDir. In interactive mode the
             // launcher itself sits directly in _workDir.
-            var oldJsonFilePath = $@"{this._workDir}\{"launcher"}\{"Newtonsoft.Json.dll"}";
+            var oldJsonFilePath = $@"{this._workDir}\launcher\Newtonsoft.Json.dll";
 
             if (File.Exists(oldJsonFilePath))
             {
@@ -154,7 +154,7 @@ namespace Installer.NET
                     if (!GlobalData.Get(CommonKey.KEY_isSilentInstall).Equals("true"))
                         launcherPath = $@"{this._workDir}\{GlobalData.Get(CommonKey.KEY_targetLauncherName)}";
                     else
-                        launcherPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\{"launcher"}\{GlobalData.Get(CommonKey.KEY_targetLauncherName)}";
+                        launcherPath = $@"{GlobalData.Get(CommonKey.KEY_launcherPath)}\launcher\{GlobalData.Get(CommonKey.KEY_targetLauncherName)}";
 
                     if (File.Exists(launcherPath))
                     {
@@ -178,7 +178,7 @@ namespace Installer.NET
             // CreateDirectory.
             if (string.IsNullOrWhiteSpace(installPath) || installPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
             {
-                System.Windows.MessageBox.Show($"路径包含非法字符，请重新选择！");
+                System.Windows.MessageBox.Show("路径包含非法字符，请重新选择！");
                 return;
             }
 

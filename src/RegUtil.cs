@@ -15,7 +15,7 @@ namespace Installer.NET
         {
             // Registry.SetValue needs a full path that starts with the hive name, for example
             // "HKEY_CURRENT_USER\Software\X". Any failure is swallowed and nothing is reported.
-            var keyName = $"{registryKey.ToString()}\\{key}";
+            var keyName = $"{registryKey}\\{key}";
             try
             {
                 Registry.SetValue(keyName, name, value);
